@@ -121,8 +121,7 @@ public class MYSQL : MonoBehaviour {
 	void Update()
 	{
 			int parsedMedals;
-			if (int.TryParse(medals, out parsedMedals))
-				PlayerMedals = parsedMedals;
+			PlayerMedals = int.TryParse(medals, out parsedMedals) ? parsedMedals : 0;
 	}
 	
 	void CheckNetwork ()
