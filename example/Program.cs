@@ -1,7 +1,9 @@
-// The start: plays the engine's part and no more. It builds the scene, steps the engine stand-in at 50
+// The start: plays the engine's part and no more. It starts the web services' stand-in and points
+// http_proxy at it, builds the scene, steps the engine stand-in at 50
 // frames a second of game time and reads one command a line from standard input (see the README).
 using System;
 using System.Linq;
+using System.Net.Sockets;
 using UnityEngine;
 
 public static class Program
@@ -10,9 +12,20 @@ public static class Program
 
 	public static void Main()
 	{
+		Service service = null;
+		try
+		{
+			service = new Service(0);
+			Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + service.Port);
+		}
+		catch (SocketException e)
+		{
+			Console.WriteLine("The web services' stand-in did not start: " + e.Message);
+		}
 		Start();
 		for (string line; !Engine.quitting && (line = Console.ReadLine()) != null;) Do(line);
 		Engine.Quit();
+		service?.Stop();
 	}
 
 	/// <summary>The scene loads and its first frame runs.</summary>

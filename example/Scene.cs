@@ -58,6 +58,7 @@ public static class Scene
 		killY.AddComponent<KillY>();
 		new GameObject("Screenshot").AddComponent<ScreenshotMaker>();
 		new GameObject("Web").AddComponent<Web>();
+		new GameObject("MYSQL").AddComponent<MYSQL>();
 	}
 
 	static GameObject BoxPrefab()

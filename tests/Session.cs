@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -13,15 +11,13 @@ public abstract class Session : IDisposable
 {
 	readonly string folder = Directory.CreateTempSubdirectory().FullName;
 	readonly StringWriter output = new StringWriter();
+	protected readonly Service service = new Service(0);
 	int read;
 
 	protected Session()
 	{
 		Directory.SetCurrentDirectory(folder);
-		var closed = new TcpListener(IPAddress.Loopback, 0);
-		closed.Start();
-		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port);
-		closed.Stop();
+		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + service.Port);
 		Console.SetOut(output);
 		Program.Start();
 	}
@@ -65,6 +61,7 @@ public abstract class Session : IDisposable
 
 	public virtual void Dispose()
 	{
+		service.Stop();
 		Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
 		Directory.SetCurrentDirectory(Path.GetTempPath());
 		Directory.Delete(folder, true);
