@@ -22,13 +22,16 @@ public class BoxTests : Session
 		float[] times = spawned.Values.ToArray();
 		for (int i = 1; i < times.Length; i++) Assert.InRange(times[i] - times[i - 1], 0.59f, 1.63f);
 
-		string[] labels = { "_Basic_", "_TNT_", "", "_Rush_" }, textures = { "Basic", "TNT", "Basic", "Rush" };
+		string[] labels = { "_Basic_", "_TNT_", "", "_Rush_" }, textures = { "Basic", "TNT", "Basic", "Rush" }, sounds = { "Pop", "Explosion", null, "RushPop" };
 		float[] speeds = { 0.75f, 0.5f, 1.25f, 0.85f };
 		foreach (BoxTest box in GameObject.FindGameObjectsWithTag("Boxes").Where(b => spawned[b] < Time.time).Select(b => b.GetComponent<BoxTest>()))
 		{
 			Assert.EndsWith(labels[box.TypeID] + "_" + box.TypeID, box.name);
 			Assert.Equal(textures[box.TypeID], box.Top.renderer.material.mainTexture.name);
 			Assert.Equal(-speeds[box.TypeID], box.rigidbody.velocity.y, 4);
+			Assert.Equal(sounds[box.TypeID], box.audio.clip?.name);
+			Assert.Equal(box.TypeID % 2 == 1, box.Top.renderer.material.color.Equals(new Color(1f, 1f, 1f)));
+			Assert.NotEqual(1f, (box.transform.rotation * new Vector3(1f, 0f, 0f)).x);
 		}
 	}
 

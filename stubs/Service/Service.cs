@@ -50,7 +50,7 @@ public class Service
 			{
 				client = listener.AcceptTcpClient();
 			}
-			catch (SocketException)
+			catch (Exception e) when (e is SocketException || e is InvalidOperationException)
 			{
 				return;
 			}

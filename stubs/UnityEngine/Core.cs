@@ -193,9 +193,10 @@ namespace UnityEngine
 			set => localRotation = par == null ? value : Quaternion.Inverse(par.rotation) * value;
 		}
 
+		/// <summary>Turns about the world axes.</summary>
 		public void Rotate(Vector3 eulerAngles, Space relativeTo)
 		{
-			rotation = relativeTo == Space.World ? Quaternion.Euler(eulerAngles) * rotation : rotation * Quaternion.Euler(eulerAngles);
+			rotation = Quaternion.Euler(eulerAngles) * rotation;
 		}
 
 		public Transform FindChild(string name) => children.FirstOrDefault(c => c.name == name);

@@ -21,8 +21,6 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-
-		public override string ToString() => "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ")";
 	}
 
 	public struct Quaternion
@@ -84,7 +82,7 @@ namespace UnityEngine
 		public Rect(float x, float y, float width, float height) { }
 	}
 
-	public enum Space { World, Self }
+	public enum Space { World }
 
 	public static class Time
 	{
