@@ -1,6 +1,6 @@
 // The start: plays the engine's part and no more. It starts the web services' stand-in and points
-// http_proxy at it, builds the scene, steps the engine stand-in at 50
-// frames a second of game time and reads one command a line from standard input (see the README).
+// http_proxy at it, builds the scene, steps the engine stand-in at 50 frames a second of game time
+// and reads one command a line from standard input (see the README).
 using System;
 using System.Linq;
 using System.Net.Sockets;
@@ -15,8 +15,7 @@ public static class Program
 		Service service = null;
 		try
 		{
-			service = new Service(0);
-			Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + service.Port);
+			service = StartService();
 		}
 		catch (SocketException e)
 		{
@@ -26,6 +25,14 @@ public static class Program
 		for (string line; !Engine.quitting && (line = Console.ReadLine()) != null;) Do(line);
 		Engine.Quit();
 		service?.Stop();
+	}
+
+	/// <summary>The web services' stand-in on a free port of 127.0.0.1, reached as the HTTP proxy.</summary>
+	public static Service StartService()
+	{
+		var service = new Service(0);
+		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + service.Port);
+		return service;
 	}
 
 	/// <summary>The scene loads and its first frame runs.</summary>

@@ -11,13 +11,12 @@ public abstract class Session : IDisposable
 {
 	readonly string folder = Directory.CreateTempSubdirectory().FullName;
 	readonly StringWriter output = new StringWriter();
-	protected readonly Service service = new Service(0);
+	protected readonly Service service = Program.StartService();
 	int read;
 
 	protected Session()
 	{
 		Directory.SetCurrentDirectory(folder);
-		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + service.Port);
 		Console.SetOut(output);
 		Program.Start();
 	}
