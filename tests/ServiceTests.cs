@@ -22,6 +22,8 @@ public class ServiceTests : Session
 		Assert.Contains("There was an error posting the URL", said);
 		Assert.Equal(Game.GameState.TrophyRoom, Game.State);
 		Assert.Contains("Player exists? False", Drawn);
+		Do("type 2 7", "gui Add Player medals to DB", "gui Update medals w PlyrPref", "wait 0.1");
+		Assert.Equal(7, PlayerPrefs.GetInt("PlayerMedals"));
 	}
 
 	[Fact]

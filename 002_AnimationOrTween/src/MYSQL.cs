@@ -88,8 +88,7 @@ public class MYSQL : MonoBehaviour {
             if (GUI.Button(new Rect(410, 100, 170, 20), "Update medals w PlyrPref"))
             {
                 Debug.Log("PlayerPref: PlayerMedals: " + PlayerPrefs.GetInt("PlayerMedals"));
-                StartCoroutine(AddPlayerMedals(PlayerID, PlayerPrefs.GetInt("PlayerMedals")));
-                PlayerPrefs.SetInt("PlayerMedals", 0);
+                StartCoroutine(AddPlayerMedals(PlayerID, PlayerPrefs.GetInt("PlayerMedals"), true));
                 Debug.Log("PlayerPref: PlayerMedals: " + PlayerPrefs.GetInt("PlayerMedals"));
             }
 			if (GUI.Button(new Rect(590,100,170,20), "Get Player medals from DB")){
@@ -184,7 +183,7 @@ public class MYSQL : MonoBehaviour {
 		}
 	}
 	
-	IEnumerator AddPlayerMedals(string PlayerID, int Medals)
+	IEnumerator AddPlayerMedals(string PlayerID, int Medals, bool fromPrefs = false)
 	{
 		string hash = MD5(PlayerID + Medals + secretKey);
 		string URL = PHP[2] + "id=" + WWW.EscapeURL(PlayerID) + "&medals=" + Medals + "&hash=" + hash;
@@ -195,6 +194,7 @@ public class MYSQL : MonoBehaviour {
 		if (np_post.error != null) {
 			Debug.Log ("There was an error posting the URL: " + np_post.error);
 		}
+		else if (fromPrefs) PlayerPrefs.SetInt("PlayerMedals", PlayerPrefs.GetInt("PlayerMedals") - Medals);
 	}
 	
 	IEnumerator GetPlayerMedals(string PlayerID)
