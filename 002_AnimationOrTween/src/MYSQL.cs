@@ -213,7 +213,7 @@ public class MYSQL : MonoBehaviour {
 				string[] lines = np_post.text.Split("," [0]);
 				Debug.Log(lines);
 				medals = lines[0].Trim();
-				PlayerCountry = lines[1];
+				if (lines.Length > 1) PlayerCountry = lines[1];
 		}
 	}
 	
@@ -240,7 +240,7 @@ public class MYSQL : MonoBehaviour {
 			}
 		}
 		
-		Debug.Log(TopCountryName[0]);
+		if (TopCountryName.Count > 0) Debug.Log(TopCountryName[0]);
 		
 	}
 	
@@ -269,7 +269,7 @@ public class MYSQL : MonoBehaviour {
 			}
 		}
 		
-		Debug.Log(TopPlayerName[0]);
+		if (TopPlayerName.Count > 0) Debug.Log(TopPlayerName[0]);
 		
 	}
 	
