@@ -263,7 +263,6 @@ public class BoxTest : MonoBehaviour
 			else
 			{
 				Game.GiftNum += 1;
-				script.ExplodeBox();
 				script.SpawnToyImage();
 			}
 			
