@@ -482,10 +482,9 @@ public class Game : MonoBehaviour
 	private void Tweet(string text, string url, string related, string lang)
 	{
 		
-		// Query parameters are joined with the literal text "&amp;", not a bare ampersand.
 		Application.OpenURL(Address + "?text=" + WWW.EscapeURL(text) + 
-		                    "&amp;url=" + WWW.EscapeURL(url) +
-		                    "&amp;related=" + WWW.EscapeURL(related) +
-		                    "&amp;lang=" + WWW.EscapeURL(lang));
+		                    "&url=" + WWW.EscapeURL(url) +
+		                    "&related=" + WWW.EscapeURL(related) +
+		                    "&lang=" + WWW.EscapeURL(lang));
 	}
 }
