@@ -149,11 +149,11 @@ public class MYSQL : MonoBehaviour {
 		string hash = MD5(PlayerID + Country + secretKey);
 		string URL = PHP[0] + "id=" + WWW.EscapeURL(PlayerID) + "&country=" + WWW.EscapeURL(Country) + "&hash=" + hash;
 		Debug.Log("URL: " + URL);
-		WWW np_post = new WWW (URL);
-		yield return np_post;
-		Debug.Log("URL: " + np_post);
-		if (np_post.error != null) {
-			Debug.Log ("There was an error posting the URL: " + np_post.error);
+		WWW post = new WWW (URL);
+		yield return post;
+		Debug.Log("URL: " + post);
+		if (post.error != null) {
+			Debug.Log ("There was an error posting the URL: " + post.error);
 		}
 	}
 	
@@ -161,19 +161,19 @@ public class MYSQL : MonoBehaviour {
 	{
 		string hash = MD5(PlayerID + secretKey);
 		string URL = PHP[1] + "id=" + WWW.EscapeURL(PlayerID) + "&hash=" + hash;
-		WWW np_post = new WWW (URL);
-		yield return np_post;
-		Debug.Log("URL: " + np_post);
-		if (np_post.error != null) {
-			Debug.Log ("There was an error posting the URL: " + np_post.error);
+		WWW post = new WWW (URL);
+		yield return post;
+		Debug.Log("URL: " + post);
+		if (post.error != null) {
+			Debug.Log ("There was an error posting the URL: " + post.error);
 		}
 		else
 		{
-			Debug.Log("Result: " + np_post.text);
-			if(np_post.text == PlayerID)
+			Debug.Log("Result: " + post.text);
+			if(post.text == PlayerID)
 			{
 				PlayerExists = true;
-				Debug.Log("Player exists: " + np_post.text);
+				Debug.Log("Player exists: " + post.text);
 			}
 			else
 			{
@@ -188,11 +188,11 @@ public class MYSQL : MonoBehaviour {
 		string hash = MD5(PlayerID + Medals + secretKey);
 		string URL = PHP[2] + "id=" + WWW.EscapeURL(PlayerID) + "&medals=" + Medals + "&hash=" + hash;
 		Debug.Log("URL: " + URL);
-		WWW np_post = new WWW (URL);
-		yield return np_post;
-		Debug.Log("URL: " + np_post);
-		if (np_post.error != null) {
-			Debug.Log ("There was an error posting the URL: " + np_post.error);
+		WWW post = new WWW (URL);
+		yield return post;
+		Debug.Log("URL: " + post);
+		if (post.error != null) {
+			Debug.Log ("There was an error posting the URL: " + post.error);
 		}
 		else if (fromPrefs) PlayerPrefs.SetInt("PlayerMedals", PlayerPrefs.GetInt("PlayerMedals") - Medals);
 	}
@@ -202,15 +202,15 @@ public class MYSQL : MonoBehaviour {
 		string hash = MD5(PlayerID + secretKey);
 		string URL = PHP[4] + "id=" + WWW.EscapeURL(PlayerID) + "&hash=" + hash;
 		Debug.Log("URL: " + URL);
-		WWW np_post = new WWW (URL);
-		yield return np_post;
-		Debug.Log("URL: " + np_post);
-		if (np_post.error != null) {
-			Debug.Log ("There was an error posting the URL: " + np_post.error);
+		WWW post = new WWW (URL);
+		yield return post;
+		Debug.Log("URL: " + post);
+		if (post.error != null) {
+			Debug.Log ("There was an error posting the URL: " + post.error);
 		}
 		else
 		{
-				string[] lines = np_post.text.Split("," [0]);
+				string[] lines = post.text.Split("," [0]);
 				Debug.Log(lines);
 				medals = lines[0].Trim();
 				if (lines.Length > 1) PlayerCountry = lines[1];
@@ -221,17 +221,17 @@ public class MYSQL : MonoBehaviour {
 	{
 		string hash = MD5(secretKey);
 		string URL = PHP[3] + "hash=" + hash;
-		WWW np_post = new WWW (URL);
+		WWW post = new WWW (URL);
 		Debug.Log("URL: " + URL);
-		yield return np_post;
-		if (np_post.error != null) {
-			Debug.Log ("There was an error posting the URL: " + np_post.error);
+		yield return post;
+		if (post.error != null) {
+			Debug.Log ("There was an error posting the URL: " + post.error);
 		}
 		else
 		{
 			TopCountryName.Clear();
 			TopCountryScore.Clear();
-			string[] lines = np_post.text.Split("_" [0]);
+			string[] lines = post.text.Split("_" [0]);
 			Debug.Log(lines);
 			for (int i = 0; i < lines.Length - 1; i++){
 				string[] results = lines[i].Split("," [0]);
@@ -248,18 +248,18 @@ public class MYSQL : MonoBehaviour {
 	{
 		string hash = MD5(secretKey);
 		string URL = PHP[5] + "hash=" + hash;
-		WWW np_post = new WWW (URL);
+		WWW post = new WWW (URL);
 		Debug.Log("URL: " + URL);
-		yield return np_post;
-		if (np_post.error != null) {
-			Debug.Log ("There was an error posting the URL: " + np_post.error);
+		yield return post;
+		if (post.error != null) {
+			Debug.Log ("There was an error posting the URL: " + post.error);
 		}
 		else
 		{
 			TopPlayerName.Clear();
 			TopPlayerCountry.Clear();
 			TopPlayerScore.Clear();
-			string[] lines = np_post.text.Split("_" [0]);
+			string[] lines = post.text.Split("_" [0]);
 			Debug.Log(lines);
 			for (int i = 0; i < lines.Length - 1; i++){
 				string[] results = lines[i].Split("," [0]);
