@@ -374,9 +374,7 @@ public class BoxTest : MonoBehaviour
     	float g = Random.value;
 		float b = Random.value;
 		
-		Color picker = new Color(r, g, b);
-		
-		return (picker);
+		return new Color(r, g, b);
 	}
 	
 	

@@ -8,8 +8,7 @@ public class ScreenshotMaker : MonoBehaviour {
 	
 	public virtual void Update () {
 		if (Input.GetKeyUp(KeyCode.P)) {
-			var timestampStart = TimeToFilename();
- 			Application.CaptureScreenshot("Screenshot_" + timestampStart + ".png");
+			Application.CaptureScreenshot("Screenshot_" + TimeToFilename() + ".png");
 		}
 	}
 	
