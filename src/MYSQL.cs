@@ -100,8 +100,8 @@ public class MYSQL : MonoBehaviour {
 			}
 			
 			for (int i = 0; i < TopCountryName.Count; i++){
-				GUI.Label (new Rect (10,160+(i*25),100,25), TopCountryName[i].ToString());
-				GUI.Label (new Rect (110,160+(i*25),100,25), TopCountryScore[i].ToString());
+				GUI.Label (new Rect (10,160+(i*25),100,25), TopCountryName[i]);
+				GUI.Label (new Rect (110,160+(i*25),100,25), TopCountryScore[i]);
 			}
 			
 			if (GUI.Button(new Rect(230,130,100,25), "PlayerToplist")){
@@ -109,9 +109,9 @@ public class MYSQL : MonoBehaviour {
 			}
 			
 			for (int i = 0; i < TopPlayerName.Count; i++){
-				GUI.Label (new Rect (230,160+(i*25),100,25), TopPlayerName[i].ToString());
-				GUI.Label (new Rect (330,160+(i*25),100,25), TopPlayerScore[i].ToString());
-				GUI.Label (new Rect (430,160+(i*25),100,25), TopPlayerCountry[i].ToString());
+				GUI.Label (new Rect (230,160+(i*25),100,25), TopPlayerName[i]);
+				GUI.Label (new Rect (330,160+(i*25),100,25), TopPlayerScore[i]);
+				GUI.Label (new Rect (430,160+(i*25),100,25), TopPlayerCountry[i]);
 			}
 			
 		}

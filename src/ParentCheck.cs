@@ -7,7 +7,7 @@ public class ParentCheck : MonoBehaviour {
 	
 	void Start()
 	{
-		GCam = GameObject.Find("GameGUI").gameObject;
+		GCam = GameObject.Find("GameGUI");
 	}
 
     void Update()
